@@ -170,7 +170,7 @@ namespace TTSGenerator
             iCount = sNames.Count();
             for (int i = 0; i < iCount; i++)
             {
-                bat_56839.Add("mkvmerge -o     \"06 - Merged MKVs\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mkv\"         \"..\\" + Path.GetFileName(sNames[i]) + "\"                --language 0:eng --track-name 0:\"TTS Audio\"    \"05 - Merged MP3s\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mp3\" ");
+                bat_56839.Add("mkvmerge -o     \"06 - Merged MKVs\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mkv\"         \"..\\" + Path.GetFileName(sNames[i]) + "\"                --language 0:eng --track-name 0:\"TTS Audio\"    \"05 - Merged MP3s\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mp3\"    \"03 - Extracted Subtitles (SRT)\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.srt\" ");
 
             }
 
