@@ -81,101 +81,101 @@ namespace TTSGenerator
 
         public void generateBatExtractAudio(string[] sNames, string sPath)
         {
-            List<String> bat_56839 = new List<String>();
+            List<String> batLines = new List<String>();
 
             int iCount = sNames.Count();
             for (int i = 0; i < iCount; i++)
             {
-                bat_56839.Add("ffmpeg -i \"..\\" + Path.GetFileName(sNames[i]) + "\" \"02 - extracted audio\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.mp3\"");
+                batLines.Add("ffmpeg -i \"..\\" + Path.GetFileName(sNames[i]) + "\" \"02 - extracted audio\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.mp3\"");
             }
 
-            File.WriteAllLines(sPath + @"\Work Directory\02 - Extracted Audio.bat", bat_56839);
+            File.WriteAllLines(sPath + @"\Work Directory\02 - Extracted Audio.bat", batLines);
         }
 
         public void generateBatExtractASS(string[] sNames, string sPath)
         {
-            List<String> bat_56839 = new List<String>();
+            List<String> batLines = new List<String>();
 
-            bat_56839.Add(";; the 2: is for the selected track to extract and might need some manual adjustment \n");
+            batLines.Add(";; the 2: is for the selected track to extract and might need some manual adjustment \n");
             int iCount = sNames.Count();
             for (int i = 0; i < iCount; i++)
             {
-                bat_56839.Add("mkvextract tracks    \"..\\" + Path.GetFileName(sNames[i]) + "\"     \"2:03 - Extracted Subtitles (SRT)\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.ass\"");
+                batLines.Add("mkvextract tracks    \"..\\" + Path.GetFileName(sNames[i]) + "\"     \"2:03 - Extracted Subtitles (SRT)\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.ass\"");
             }
-            bat_56839.Add("echo @off");
-            bat_56839.Add("cls");
-            bat_56839.Add("Echo CONVERT SRT TO ASS ?");
-            bat_56839.Add("pause");
+            batLines.Add("echo @off");
+            batLines.Add("cls");
+            batLines.Add("Echo CONVERT SRT TO ASS ?");
+            batLines.Add("pause");
 
             iCount = sNames.Count();
             for (int i = 0; i < iCount; i++)
             {
-                bat_56839.Add("ffmpeg -i  \"03 - Extracted Subtitles (SRT)\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.ass\"        \"03 - Extracted Subtitles (SRT)\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.srt\"   ");
+                batLines.Add("ffmpeg -i  \"03 - Extracted Subtitles (SRT)\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.ass\"        \"03 - Extracted Subtitles (SRT)\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.srt\"   ");
             }
 
 
-            File.WriteAllLines(sPath + @"\Work Directory\03 - Extracted Subtitles (ASS).bat", bat_56839);
+            File.WriteAllLines(sPath + @"\Work Directory\03 - Extracted Subtitles (ASS).bat", batLines);
         }
         public void generateBatExtractSRT(string[] sNames, string sPath)
         {
-            List<String> bat_56839 = new List<String>();
+            List<String> batLines = new List<String>();
             
-            bat_56839.Add(";; the 2: is for the selected track to extract and might need some manual adjustment \n");
+            batLines.Add(";; the 2: is for the selected track to extract and might need some manual adjustment \n");
             int iCount = sNames.Count();
             for (int i = 0; i < iCount; i++)
             {
-                bat_56839.Add("mkvextract tracks    \"..\\" + Path.GetFileName(sNames[i]) + "\"     2:\"03 - Extracted Subtitles (SRT)\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.srt\"");
+                batLines.Add("mkvextract tracks    \"..\\" + Path.GetFileName(sNames[i]) + "\"     2:\"03 - Extracted Subtitles (SRT)\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.srt\"");
             }
 
-            File.WriteAllLines(sPath + @"\Work Directory\03 - Extracted Subtitles (SRT).bat", bat_56839);
+            File.WriteAllLines(sPath + @"\Work Directory\03 - Extracted Subtitles (SRT).bat", batLines);
         }
 
         public void generateBatMergeMP3(string[] sNames, string sPath)
         {
-            List<String> bat_56839 = new List<String>();
+            List<String> batLines = new List<String>();
 
             int iCount = sNames.Count();
             for (int i = 0; i < iCount; i++)
             {
-                bat_56839.Add("ffmpeg -i \"02 - Extracted Audio\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.mp3\" -i \"04 - Balabolka Output\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.mp3\"  -filter_complex \"[0:a]volume=0.5[bg];[1:a]volume=1[fg];[bg][fg]amix=inputs=2\" \"05 - Merged MP3s\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mp3\"");
+                batLines.Add("ffmpeg -i \"02 - Extracted Audio\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.mp3\" -i \"04 - Balabolka Output\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.mp3\"  -filter_complex \"[0:a]volume=0.5[bg];[1:a]volume=1[fg];[bg][fg]amix=inputs=2\" \"05 - Merged MP3s\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mp3\"");
             }
 
-            File.WriteAllLines(sPath + @"\Work Directory\05 - Merged MP3s.bat", bat_56839);
+            File.WriteAllLines(sPath + @"\Work Directory\05 - Merged MP3s.bat", batLines);
         }
 
         public void generateBatBalabonkaCLI(string[] sNames, string sPath)
         {
-            List<String> bat_56839 = new List<String>();
+            List<String> batLines = new List<String>();
 
             int iCount = sNames.Count();
             for (int i = 0; i < iCount; i++)
             {
-                bat_56839.Add("balcon -f \"03 - Extracted Subtitles (SRT)\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.srt\" -w \"04 - Balabolka Output\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.mp3\"  --sub-fit ");
+                batLines.Add("balcon -f \"03 - Extracted Subtitles (SRT)\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.srt\" -w \"04 - Balabolka Output\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.mp3\"  --sub-fit ");
             }
 
-            File.WriteAllLines(sPath + @"\Work Directory\04 - Generate MP3s.bat", bat_56839);
+            File.WriteAllLines(sPath + @"\Work Directory\04 - Generate MP3s.bat", batLines);
         }
 
         public void generateBatMakeMKVs(string[] sNames, string sPath)
         {
-            List<String> bat_56839 = new List<String>();
-            List<String> bat_56841 = new List<String>();
+            List<String> batMergedMKVsEmbedSubs = new List<String>();
+            List<String> batMergedMKVs = new List<String>();
 
             int iCount = sNames.Count();
             for (int i = 0; i < iCount; i++)
             {
-                bat_56841.Add("mkvmerge -o     \"06 - Merged MKVs\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mkv\"         \"..\\" + Path.GetFileName(sNames[i]) + "\"                --language 0:eng --track-name 0:\"TTS Audio\"    \"05 - Merged MP3s\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mp3\" ");
+                batMergedMKVs.Add("mkvmerge -o     \"06 - Merged MKVs\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mkv\"         \"..\\" + Path.GetFileName(sNames[i]) + "\"                --language 0:eng --track-name 0:\"TTS Audio\"    \"05 - Merged MP3s\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mp3\" ");
 
             }
             iCount = sNames.Count();
             for (int i = 0; i < iCount; i++)
             {
-                bat_56839.Add("mkvmerge -o     \"06 - Merged MKVs\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mkv\"         \"..\\" + Path.GetFileName(sNames[i]) + "\"                --language 0:eng --track-name 0:\"TTS Audio\"    \"05 - Merged MP3s\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mp3\"    \"03 - Extracted Subtitles (SRT)\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.srt\" ");
+                batMergedMKVsEmbedSubs.Add("mkvmerge -o     \"06 - Merged MKVs\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mkv\"         \"..\\" + Path.GetFileName(sNames[i]) + "\"                --language 0:eng --track-name 0:\"TTS Audio\"    \"05 - Merged MP3s\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_Merged.mp3\"    \"03 - Extracted Subtitles (SRT)\\\\" + Path.GetFileNameWithoutExtension(sNames[i]) + "_EXTRACTED.srt\" ");
 
             }
 
-            File.WriteAllLines(sPath + @"\Work Directory\06 - Merged MKVs.bat", bat_56841);
-            File.WriteAllLines(sPath + @"\Work Directory\06 - Merged MKVs (Embed Subs).bat", bat_56839);
+            File.WriteAllLines(sPath + @"\Work Directory\06 - Merged MKVs.bat", batMergedMKVs);
+            File.WriteAllLines(sPath + @"\Work Directory\06 - Merged MKVs (Embed Subs).bat", batMergedMKVsEmbedSubs);
 
         }
 
