@@ -35,7 +35,7 @@ namespace TTSGenerator
             generateBatExtractSRT(sNames, sRootPath);
             generateBatExtractASS(sNames, sRootPath);
             generateBatMergeMP3(sNames, sRootPath);
-            generateBatBalabonkaCLI(sNames, sRootPath);
+            generateBatBalabolkaCLI(sNames, sRootPath);
             generateBatMakeMKVs(sNames, sRootPath);
 
             // Define the directory you want to open
@@ -143,7 +143,7 @@ namespace TTSGenerator
             File.WriteAllLines(sPath + @"\Work Directory\05 - Merged MP3s.bat", batLines);
         }
 
-        public void generateBatBalabonkaCLI(string[] sNames, string sPath)
+        public void generateBatBalabolkaCLI(string[] sNames, string sPath)
         {
             List<String> batLines = new List<String>();
 
